@@ -1,4 +1,3 @@
-using System.Drawing;
 
 using LANBETRO.Utility.Geometric;
 

@@ -68,8 +68,7 @@ namespace LANBETRO.Utility.Xml
                 throw new IncorectCertException("Chybný certifikát.");
             }
 
-            this.cert2 = new X509Certificate2();
-            this.cert2.Import(cert.Chain[0].GetEncoded());
+            this.cert2 = new X509Certificate2(cert.Chain[0].GetEncoded());
             privateRSA = DotNetUtilities.ToRSA((RsaPrivateCrtKeyParameters)cert.Akp);
         }
 

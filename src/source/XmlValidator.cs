@@ -138,7 +138,6 @@ namespace LANBETRO.Utility.Xml
             {
                 xmlRead = new XmlTextReader(xml);
                 xmlSchemaReader = new XmlValidatingReader(xmlRead);
-                xmlSchemaReader.XmlResolver = null;
                 xmlSchemaReader.ValidationType = ValidationType.Auto;
                 if (xsdSchemaCollection != null)
                     xmlSchemaReader.Schemas.Add(xsdSchemaCollection);

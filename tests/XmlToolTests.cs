@@ -56,6 +56,15 @@ namespace LANBETRO.Tests
         }
 
         [Fact]
+        public void ValidatesSignedOutputAgainstSchema()
+        {
+            string output = Path.Combine(NewDir(), "out.xml");
+            Assert.Equal(0, new XmlTool().SignXml("data/in.xml", output, "data/signer.pfx", "secret", "", "data/s.xsd", "urn:test"));
+            Assert.True(Verifies(output));
+            Assert.Equal(-8, new XmlTool().SignXml("data/bad.xml", output, "data/signer.pfx", "secret", "", "data/s.xsd", "urn:test"));
+        }
+
+        [Fact]
         public void StopsWithStatusCodeBeforeSigning()
         {
             var tool = new XmlTool();

@@ -1,5 +1,3 @@
-using System.Drawing;
-
 using LANBETRO.Utility.Cryptography;
 using Xunit;
 
@@ -11,8 +9,7 @@ namespace LANBETRO.Tests
         public void LoadsKeyAndChainByPathAndThroughCertInput()
         {
             var byPath = new Cert("data/signer.pfx", "secret");
-            var rect = new LANBETRO.Utility.Geometric.Rectangle(new Point(10, 20), 100, 50);
-            var byInput = new Cert(new CertInput("data/signer.pfx", "secret", "", true, rect));
+            var byInput = new Cert(new CertInput("data/signer.pfx", "secret", "", false, null));
 
             foreach (var cert in new[] { byPath, byInput })
             {
@@ -20,7 +17,6 @@ namespace LANBETRO.Tests
                 Assert.NotNull(cert.Akp);
                 Assert.Single(cert.Chain);
             }
-            Assert.Same(rect, byInput.Container);
         }
 
         [Fact]

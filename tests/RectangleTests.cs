@@ -25,6 +25,12 @@ namespace LANBETRO.Tests
             rect.MoveYOffsetNx(1);
             Assert.Equal(new Point(315, 115), rect.StartPoint);
             Assert.Equal(new Point(215, 65), rect.EndPoint);
+
+            var atOrigin = new Rectangle(0, 0, 10, 20);
+            atOrigin.MoveXOffsetNx(1);
+            atOrigin.MoveYOffsetNx(1);
+            Assert.Equal(new Point(10, 20), atOrigin.StartPoint);
+            Assert.Equal(new Point(20, 40), atOrigin.EndPoint);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace LANBETRO.Utility.Geometric
         {
             get
             {
-                if ((StartPoint.IsEmpty) || (EndPoint.IsEmpty)) { return 0; }
+                if ((StartPoint.IsEmpty) && (EndPoint.IsEmpty)) { return 0; }
                 return System.Math.Abs(StartPoint.X - EndPoint.X);
             }
         }
@@ -52,7 +52,7 @@ namespace LANBETRO.Utility.Geometric
         {
             get
             {
-                if ((StartPoint.IsEmpty) || (EndPoint.IsEmpty)) { return 0; }
+                if ((StartPoint.IsEmpty) && (EndPoint.IsEmpty)) { return 0; }
                 return System.Math.Abs(StartPoint.Y - EndPoint.Y);
             }
         }

@@ -149,7 +149,7 @@ namespace LANBETRO.Utility.Cryptography
 
                 if (pfxStore.IsKeyEntry(alias))
                 {
-                    akp = (AsymmetricKeyParameter)pfxStore.GetKey(alias).Key;
+                    akp = pfxStore.GetKey(alias).Key;
                     X509CertificateEntry[] certSigning = pfxStore.GetCertificateChain(alias);
                     chain = new X509Certificate[certSigning.Length];
 

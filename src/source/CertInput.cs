@@ -1,4 +1,3 @@
-
 using LANBETRO.Utility.Geometric;
 
 namespace LANBETRO.Utility.Cryptography
